@@ -124,16 +124,16 @@ namespace Whiteboard.Common
         public bool AddChunk(object user, Array chunk)
         {
             bool result = false;
-            ArrayList arrayList = GetArrayList(user);
-            var lastIndex = (int)arrayList[1];
+            ArrayList appendInfo = GetArrayList(user);
+            var lastIndex = (int)appendInfo[1];
             try
             {
                 long chunkLength = chunk.LongLength;
-                Array.Copy(chunk, Utility.GetHeaderLength(Constants.CLDAT), (byte[])arrayList[0], lastIndex,
+                Array.Copy(chunk, Utility.GetHeaderLength(Constants.CLDAT), (byte[])appendInfo[0], lastIndex,
                            chunkLength - Utility.GetHeaderLength(Constants.CLDAT));
 
-                arrayList[1] = lastIndex + ((int)chunkLength - Utility.GetHeaderLength(Constants.CLDAT));
-                if ((int)arrayList[1] >= ((byte[])arrayList[0]).Length)
+                appendInfo[1] = lastIndex + ((int)chunkLength - Utility.GetHeaderLength(Constants.CLDAT));
+                if ((int)appendInfo[1] >= ((byte[])appendInfo[0]).Length)
                 {
                     result = true;
                 }
@@ -153,11 +153,11 @@ namespace Whiteboard.Common
         /// <returns>Array of bytes</returns>
         public byte[] GetUserDataArray(object user)
         {
-            foreach (DictionaryEntry key in this)
+            foreach (DictionaryEntry entry in this)
             {
-                if (user.ToString().Equals(key.Key))
+                if (user.ToString().Equals(entry.Key))
                 {
-                    var appendInfo = (ArrayList)key.Value;
+                    var appendInfo = (ArrayList)entry.Value;
                     return (byte[])appendInfo[0];
                 }
             }
@@ -172,11 +172,11 @@ namespace Whiteboard.Common
         /// <returns>array list having the user associated details</returns>
         private ArrayList GetArrayList(object user)
         {
-            foreach (DictionaryEntry key in this)
+            foreach (DictionaryEntry entry in this)
             {
-                if (user.ToString().Equals(key.Key))
+                if (user.ToString().Equals(entry.Key))
                 {
-                    var appendInfo = (ArrayList)key.Value;
+                    var appendInfo = (ArrayList)entry.Value;
                     return appendInfo;
                 }
             }
