@@ -176,8 +176,7 @@ namespace Whiteboard.Common
             {
                 if (user.ToString().Equals(entry.Key))
                 {
-                    var appendInfo = (ArrayList)entry.Value;
-                    return appendInfo;
+                    return (ArrayList)entry.Value;
                 }
             }
 
@@ -220,9 +219,7 @@ namespace Whiteboard.Common
         /// <returns>header length used for comparing actual data to append</returns>
         public static int GetHeaderLength(byte[] header)
         {
-            int delimLength = Constants.WBDELIM.Length;
-            int headerLength = header.Length + delimLength;
-            return headerLength;
+            return header.Length + Constants.WBDELIM.Length;
         }
 
         /// <summary>
