@@ -9,7 +9,7 @@ using Xunit;
 namespace Whiteboard.Common.Tests
 {
     /// <summary>
-    ///     Tests of the jobs of UserDataMerger and Utility
+    ///     Tests of UserDataMerger and Utility
     /// </summary>
     public class UtilityTests
     {
@@ -25,20 +25,20 @@ namespace Whiteboard.Common.Tests
 
 		#region Public Methods and Operators
         /// <summary>
-        ///     Job 1: a chunk is told from other data by its header
+        ///     A chunk is told from other data by its header
         /// </summary>
         [Fact]
         public void IsUserDataSplit_RecognisesChunkHeader()
         {
             var merger = new UserDataMerger();
-            byte[] other = Chunk("data");
-            Assert.True(merger.IsUserDataSplit(other));
-            other[0] = (byte)'X';
-            Assert.False(merger.IsUserDataSplit(other));
+            byte[] data = Chunk("data");
+            Assert.True(merger.IsUserDataSplit(data));
+            data[0] = (byte)'X';
+            Assert.False(merger.IsUserDataSplit(data));
         }
 
         /// <summary>
-        ///     Job 1: data shorter than the header, and CLDAT with another delimiter, are no chunks
+        ///     Data shorter than the header, and CLDAT with another delimiter, are no chunks
         /// </summary>
         [Fact]
         public void IsUserDataSplit_RejectsShortDataAndWrongDelimiter()
@@ -49,7 +49,7 @@ namespace Whiteboard.Common.Tests
         }
 
         /// <summary>
-        ///     Job 2: chunks are merged in order, keyed by the user's string, until the buffer is full
+        ///     Chunks are merged in order, keyed by the user's string, until the buffer is full
         /// </summary>
         [Fact]
         public void AddChunk_MergesChunksUntilBufferIsFull()
@@ -62,7 +62,7 @@ namespace Whiteboard.Common.Tests
         }
 
         /// <summary>
-        ///     Job 2: a chunk too large for the buffer is refused, and one user's data stays out of another's
+        ///     A chunk too large for the buffer is refused, and one user's data stays out of another's
         /// </summary>
         [Fact]
         public void AddChunk_RejectsChunkThatDoesNotFitAndKeepsUsersApart()
@@ -77,7 +77,7 @@ namespace Whiteboard.Common.Tests
         }
 
         /// <summary>
-        ///     Job 2: creating a user's buffer again empties it at the new length
+        ///     Creating a user's buffer again empties it at the new length
         /// </summary>
         [Fact]
         public void CreateUserDataArray_AgainResetsUserBuffer()
@@ -92,7 +92,7 @@ namespace Whiteboard.Common.Tests
         }
 
         /// <summary>
-        ///     Job 3: a user's pending data is known until it is removed
+        ///     A user's pending data is known until it is removed
         /// </summary>
         [Fact]
         public void RemoveUserData_DropsPendingData()
@@ -105,7 +105,7 @@ namespace Whiteboard.Common.Tests
         }
 
         /// <summary>
-        ///     Job 4: a header's length counts the delimiter
+        ///     A header's length counts the delimiter
         /// </summary>
         [Fact]
         public void GetHeaderLength_AddsDelimiterLength()
@@ -114,7 +114,7 @@ namespace Whiteboard.Common.Tests
         }
 
         /// <summary>
-        ///     Job 5: an announced size is read, and a value that is not a number or too big gives 0
+        ///     An announced size is read, and a value that is not a number or too big gives 0
         /// </summary>
         [Fact]
         public void ParseUpcomingByteSize_ReadsAnnouncedSizeOrZero()
